@@ -11,7 +11,7 @@ namespace Mosaic.Tutorials.Runtime.ScriptableObjects
 	/// so renaming it resets that chapter's progress.
 	/// </summary>
 	[CreateAssetMenu(fileName = "TutorialChapter", menuName = "Mosaic/Tutorials/TutorialChapter", order = 1)]
-	public class TutorialChapter : ScriptableObject, ITutorialChapter, IHasTutorialChapterEntryCondition, IHasTutorialChapterExitCondition, IHasTutorialChapterInitializer
+	public class TutorialChapter : ScriptableObject, ITutorialChapter, IHasTutorialChapterEntryCondition, IHasTutorialChapterExitCondition, IHasTutorialChapterInitializer, IHasTutorialChapterEffect
 	{
 		[SerializeField] private string chapterId;
 		[SerializeField] private int priority;
@@ -35,6 +35,7 @@ namespace Mosaic.Tutorials.Runtime.ScriptableObjects
 		/// interface.
 		/// </summary>
 		public ITutorialChapterEffect[] Effects => chapterEffects ?? Array.Empty<ITutorialChapterEffect>();
+		public ITutorialChapterEffect[] ChapterEffects => chapterEffects;
 
 		public ITutorialChapterCondition EntryCondition => entryCondition;
 		public ITutorialChapterCondition ExitCondition => exitCondition;
