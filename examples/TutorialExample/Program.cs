@@ -33,7 +33,7 @@ service.ConditionCheckerRegistry.RegisterChecker<FlagCondition>(new FlagChecker(
 service.EffectApplierRegistry.RegisterApplier<LockCamera>(new LockCameraApplier());
 
 service.ChapterRunner.OnChapterStarted += chapter => Console.WriteLine($"[event] started {chapter.ChapterId}");
-service.ChapterRunner.OnStepCompleted += (chapter, step) => Console.WriteLine($"[event] {chapter.ChapterId}: component of {step.StepId} done");
+service.ChapterRunner.OnStepCompleted += (chapter, step) => Console.WriteLine($"[event] {chapter.ChapterId}: step {step.StepId} done");
 service.ChapterRunner.OnChapterStepsCompleted += chapter => Console.WriteLine($"[event] steps of {chapter.ChapterId} completed");
 service.ChapterRunner.OnChapterCompleted += chapter => Console.WriteLine($"[event] completed {chapter.ChapterId}");
 service.ChapterRunner.OnChapterTerminated += chapter => Console.WriteLine($"[event] terminated {chapter?.ChapterId}");

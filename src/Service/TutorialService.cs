@@ -37,6 +37,9 @@ namespace Mosaic.Tutorials.Runtime.Service
 		public TutorialServiceModel Model { get; private set; }
 		public ITutorialModelProvider ModelProvider { get; private set; }
 
+		// Counts the chapters this service has started, so a run ended during its steps keeps its state.
+		private int _run;
+
 		/// <summary>
 		/// The handlers and runner receive this instance before the model is loaded, so they must
 		/// not read Model or ModelProvider inside their constructors.
@@ -105,6 +108,8 @@ namespace Mosaic.Tutorials.Runtime.Service
 				return;
 			}
 
+			int run = ++_run;
+
 			// Mark chapter as started.
 			Model.SetChapterState(nextChapter, TutorialChapterState.Started);
 			// State is saved before the initializer runs, so a crash during the chapter still
@@ -125,6 +130,10 @@ namespace Mosaic.Tutorials.Runtime.Service
 				// Effects are already applied by this point, so on failure the catch block removes
 				// them and clears the runner.
 				await ChapterRunner.RunChapterAsync(nextChapter);
+				if (run != _run || ChapterRunner.CurrentChapter != nextChapter)
+				{
+					return;
+				}
 
 				// Mark chapter as steps completed.
 				Model.SetChapterState(nextChapter, TutorialChapterState.StepsCompleted);

@@ -28,6 +28,7 @@ namespace Mosaic.Tutorials.Tests
 			var runner = new LogRunner(Log);
 			service.RunnerRegistry.RegisterRunner<Comp>(runner);
 			service.RunnerRegistry.RegisterRunner<Boom>(runner);
+			service.RunnerRegistry.RegisterRunner<Wait>(runner);
 			service.ConditionCheckerRegistry.RegisterChecker<Flag>(new FlagChecker());
 			service.EffectApplierRegistry.RegisterApplier<EffectA>(new LogApplier("A", Log));
 			service.EffectApplierRegistry.RegisterApplier<EffectB>(new LogApplier("B", Log));
@@ -82,6 +83,13 @@ namespace Mosaic.Tutorials.Tests
 		public Boom(string id) : base(id) { }
 	}
 
+	/// <summary>Its runner waits until the game sets Done.</summary>
+	public class Wait : Comp
+	{
+		public readonly TaskCompletionSource<bool> Done = new();
+		public Wait(string id) : base(id) { }
+	}
+
 	public class LogRunner : ITutorialStepComponentRunner
 	{
 		private readonly List<string> _log;
@@ -93,7 +101,7 @@ namespace Mosaic.Tutorials.Tests
 		{
 			if (stepComponent is Boom) throw new InvalidOperationException("step failed");
 			_log.Add("run " + stepComponent.ComponentId);
-			return Task.CompletedTask;
+			return stepComponent is Wait wait ? wait.Done.Task : Task.CompletedTask;
 		}
 	}
 

@@ -147,6 +147,31 @@ namespace Mosaic.Tutorials.Tests
 			Assert.Equal("failing", service.ConditionHandler.GetNextReadyChapter().ChapterId);
 		}
 
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public async Task TerminatingDuringAStepStopsThatRunEvenWhenTheChapterRestarts(bool restart)
+		{
+			var wait = new Wait("wait");
+			var service = _game.Start(Chapter("held", new ITutorialStepComponent[] { wait, new Comp("after") }));
+			var stepsCompleted = 0;
+			service.ChapterRunner.OnChapterStepsCompleted += _ => stepsCompleted++;
+
+			// With no synchronization context both waiting runs resume inline, the first one first.
+			await Task.Run(() =>
+			{
+				var first = service.RunNextChapterAsync();
+				service.ChapterRunner.TerminateCurrentChapter();
+				var second = restart ? service.RunNextChapterAsync() : Task.CompletedTask;
+				wait.Done.SetResult(true);
+				return Task.WhenAll(first, second);
+			});
+
+			Assert.Equal(restart ? new[] { "run wait", "run wait", "run after" } : new[] { "run wait" }, _game.Log);
+			Assert.Equal(restart ? 1 : 0, stepsCompleted);
+			Assert.Equal(restart ? new[] { "held=Started", "held=Started", "held=StepsCompleted", "held=Completed" } : new[] { "held=Started" }, _game.Provider.Saves);
+		}
+
 		[Fact]
 		public async Task RestoredProgressKeepsCompletedChaptersFromRunning()
 		{
@@ -178,7 +203,7 @@ namespace Mosaic.Tutorials.Tests
 			await runner.RunChapterAsync(inactive, runInactive: true);
 			runner.CompleteCurrentChapter();
 
-			Assert.Equal(new[] { "started idle", "step idle.step", "step idle.step", "steps idle", "completed idle" }, events);
+			Assert.Equal(new[] { "started idle", "step idle.step", "steps idle", "completed idle" }, events);
 			Assert.Equal(new[] { "run a", "run b" }, _game.Log);
 		}
 

@@ -15,6 +15,8 @@ namespace Mosaic.Tutorials.Runtime.Service.Chapters
 	public class TutorialChapterRunner : ITutorialChapterRunner
 	{
 		private readonly ITutorialService _service;
+		// Counts runs, so a run that resumes after its chapter was ended or run again stops.
+		private int _run;
 
 		public ITutorialChapter? CurrentChapter { get; private set; }
 		public bool IsBusy { get; private set; }
@@ -32,6 +34,7 @@ namespace Mosaic.Tutorials.Runtime.Service.Chapters
 
 		/// <summary>
 		/// Guard failures only log and return, so the caller cannot tell them from a normal finish.
+		/// A run whose chapter is terminated, completed or run again during a step stops there.
 		/// </summary>
 		public async Task RunChapterAsync(ITutorialChapter chapter, bool runInactive = false)
 		{
@@ -56,6 +59,7 @@ namespace Mosaic.Tutorials.Runtime.Service.Chapters
 			// Busy is set before the first await, so a second call made during a step is rejected.
 			IsBusy = true;
 			CurrentChapter = chapter;
+			int run = ++_run;
 			OnChapterStarted?.Invoke(chapter);
 
 			if (chapter.Steps != null && chapter.Steps.Length > 0)
@@ -63,6 +67,10 @@ namespace Mosaic.Tutorials.Runtime.Service.Chapters
 				foreach (ITutorialStep step in chapter.Steps)
 				{
 					await ExecuteStepAsync(step);
+					if (run != _run || !IsBusy)
+					{
+						return;
+					}
 				}
 			}
 
@@ -93,7 +101,7 @@ namespace Mosaic.Tutorials.Runtime.Service.Chapters
 
 		/// <summary>
 		/// Components run in order, each awaited in turn. Missing or unusable runners are logged
-		/// and skipped. OnStepCompleted fires once per component that runs, not once per step.
+		/// and skipped. OnStepCompleted fires once the step's components have run.
 		/// </summary>
 		private async Task ExecuteStepAsync(ITutorialStep step)
 		{
@@ -101,6 +109,9 @@ namespace Mosaic.Tutorials.Runtime.Service.Chapters
 			{
 				return;
 			}
+
+			ITutorialChapter? chapter = CurrentChapter;
+			int run = _run;
 
 			foreach (var component in step.StepComponents)
 			{
@@ -125,8 +136,13 @@ namespace Mosaic.Tutorials.Runtime.Service.Chapters
 				}
 
 				await runner.RunAsync(component);
-				OnStepCompleted?.Invoke(CurrentChapter!, step);
+				if (run != _run || !IsBusy)
+				{
+					return;
+				}
 			}
+
+			OnStepCompleted?.Invoke(chapter!, step);
 		}
 	}
 }
