@@ -86,8 +86,8 @@ namespace Mosaic.Tutorials.Runtime.Service
 			ITutorialChapter currentChapter = ChapterRunner.CurrentChapter;
 			if (currentChapter != null)
 			{
-				bool isCompleted = Model.TryGetChapterState(currentChapter, out TutorialChapterState state) && state == TutorialChapterState.StepsCompleted;
-				if (isCompleted)
+				bool stepsCompleted = Model.TryGetChapterState(currentChapter, out TutorialChapterState state) && state == TutorialChapterState.StepsCompleted;
+				if (stepsCompleted)
 				{
 					CheckCurrentChapterExitConditions();
 				}
