@@ -1,5 +1,3 @@
-using Mosaic.Tutorials.Runtime.Core.Chapters.Abstractions;
-
 namespace Mosaic.Tutorials.Runtime.Core.Chapters.Abstractions {
     /// <summary>
     /// Implemented by chapters that have a condition to start.
